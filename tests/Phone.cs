@@ -33,12 +33,26 @@ namespace BJJScore.Tests
 
         public static Color Color(string name) => Read(() => View<Label>(name).TextColor);
 
+        public static string Image(string name) => Read(() => ((FileImageSource)View<Image>(name).Source).File);
+
+        public static string Alert() => Read(() => Platform.Alerts.Count > 0 ? Platform.Alerts[0].Title + Platform.Alerts[0].Message : null);
+
         public static void Tap(params string[] names)
         {
             foreach (var name in names) Assert.True(Read(() => Platform.Tap(name)), "no view " + name);
         }
 
         public static void Type(string name, string text) => Assert.True(Read(() => Platform.Type(name, text)), "no entry " + name);
+
+        /// <summary>Sets the time, and the first name if given, in Settings.</summary>
+        public static void Setup(string mins, string secs, string firstName = null)
+        {
+            Tap("btnSetup");
+            Type("Mins", mins);
+            Type("Secs", secs);
+            if (firstName != null) Type("entryFirst", firstName);
+            Tap("Okay");
+        }
 
         /// <summary>Waits for the clock to bring the condition about, up to a few seconds.</summary>
         public static void WaitFor(Func<bool> condition)
