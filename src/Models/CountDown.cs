@@ -1,8 +1,8 @@
 namespace BJJScore.Models
 {
     /// <summary>
-    /// Match clock length. The two parts are stored separately and are never normalised, so seconds
-    /// can be 60 or more.
+    /// Match clock length. The two parts are stored separately; MainPage's ValideTime turns seconds
+    /// of 60 or more into a minute.
     /// </summary>
     public class CountDown
     {

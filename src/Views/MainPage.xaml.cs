@@ -155,6 +155,7 @@ namespace BJJScore.Views
             BlueName.Text = blue.Name;
             RedName.Text = red.Name;
 
+            ValideTime();
             _currentMins = countDown.minutes;
             _currentSecs = countDown.seconds;
 
@@ -384,12 +385,11 @@ namespace BJJScore.Views
                 BlueName.Text = blue.Name;
                 RedName.Text = red.Name;
 
+                // ValideTime changes countDown, so it runs before the copies are read.
+                ValideTime();
                 _currentMins = countDown.minutes;
                 _currentSecs = countDown.seconds;
 
-                // ValideTime changes countDown, not the copies read just above. So _currentSecs
-                // can still hold 60 or more here.
-                ValideTime();
                 DisplayTime();
 
                 red.Score = 0;

@@ -83,9 +83,10 @@ namespace BJJScore.Views
 
         bool CheckTimeIsValid()
         {
-            // Only checks that both fields parse as integers, so negative values or seconds of 60
-            // and above get through. An empty field fails the parse and shows the alert.
-            if (!Int32.TryParse(Mins.Text, out int m) || !Int32.TryParse(Secs.Text, out int n))
+            // Both fields must parse as integers of zero or more; an empty field fails the parse
+            // and shows the alert. Seconds of 60 and above get through: MainPage's ValideTime
+            // turns them into a minute.
+            if (!Int32.TryParse(Mins.Text, out int m) || !Int32.TryParse(Secs.Text, out int n) || m < 0 || n < 0)
             {
                 return false;
             }
